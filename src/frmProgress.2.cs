@@ -1,0 +1,66 @@
+using System;
+using System.Data;
+using System.Windows.Forms;
+using Excel = Microsoft.Office.Interop.Excel;
+
+
+namespace ExcelAddInDRAVERA
+{
+    public partial class frmProgress : Form
+    {
+        public DataTable ConvertToDataTable_Xsd(Excel.Worksheet workSheet)
+        {
+            DataTable table = null;
+            try
+            {
+                int i = 1;
+
+                table = new DataTable();
+
+                Excel.Range range = workSheet.UsedRange;
+                int chartRow = range.Rows.Count;
+                int chartCol = range.Columns.Count;
+                if (workSheet != null)
+                {
+                    string columnName = "";
+                    for (int col = 1; col <= chartCol; col++)
+                    {
+                        // Row i is 1, so an address such as "$B$1" loses its last character and
+                        // its "$" signs and becomes "B". Every column of CoverSheet, and column A
+                        // of any sheet, is named by its letter.
+                        if (workSheet.Name == "CoverSheet" || (workSheet.Cells[i, col]).Address.Substring(0, ((workSheet.Cells[i, col])).Address.ToString().Length - 1).Replace("$", "") == "A")
+                        {
+                            columnName = (workSheet.Cells[i, col]).Address.ToString();
+                            table.Columns.Add(columnName.Substring(0, columnName.ToString().Length - 1).Replace("$", ""));
+                        }
+                        else
+                        {
+                            // Blank header cells are skipped, so the table can have fewer columns
+                            // than the used range. A repeated header makes Columns.Add throw.
+                            if (!string.IsNullOrEmpty((workSheet.Cells[1, col].Value ?? string.Empty).ToString()))
+                            {
+
+                                string str = workSheet.Cells[1, col].Value.ToString();
+                                columnName = str;
+                                table.Columns.Add(columnName.Trim());
+                            }
+
+                        }
+                    }
+                    // These two columns always come after all sheet columns.
+                    table.Columns.Add("CompanyCode");
+                    table.Columns.Add("PeriodData");
+                    table.TableName = workSheet.Name;
+                }
+            }
+            catch (Exception ex)
+            {
+                // Marks the export as failed before rethrowing.
+                this.IsSuccess = false;
+                throw ex;
+            }
+
+            return table;
+        }
+    }
+}
