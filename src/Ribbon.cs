@@ -1,5 +1,4 @@
 using System;
-using Microsoft.Office.Tools.Ribbon;
 using Microsoft.Office.Core;
 using System.Windows.Forms;
 using System.Drawing;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Data;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using Excel = Microsoft.Office.Interop.Excel;
@@ -21,6 +22,8 @@ namespace ExcelAddInDRAVERA
         /// </summary>
         private bool success = true;
         private bool cancel = false;
+        private string companyCode = string.Empty;
+        private string periodData = string.Empty;
 
         /// <summary>
         /// Keys match regardless of case under the current culture. Each quarter shares the code of
@@ -111,6 +114,74 @@ namespace ExcelAddInDRAVERA
         }
 
         /// <summary>
+        /// Shows the Thai period names, each standing for its code, with none chosen.
+        /// </summary>
+        private void BindConTrol()
+        {
+            cbReportPeriod.DisplayMember = "Key";
+            cbReportPeriod.ValueMember = "Value";
+            cbReportPeriod.DataSource = new List<KeyValuePair<string, string>>(_mappings);
+            cbReportPeriod.SelectedIndex = -1;
+        }
+
+        private void btnBrowse_Click(object sender, EventArgs e)
+        {
+            using (FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog())
+            {
+                if (folderBrowserDialog.ShowDialog() == DialogResult.OK)
+                {
+                    txtFilePath.Text = folderBrowserDialog.SelectedPath;
+                    IsSelectedPath = true;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Marks each empty input that the generation uses; when none is empty, takes the inputs
+        /// into fields for the worker and starts it.
+        /// </summary>
+        private void btnOK_Click(object sender, EventArgs e)
+        {
+            bool filled = IsFilled(txtFilePath, "Please choose the output folder.");
+            if (genType == "xml")
+            {
+                filled &= IsFilled(txtComCode, "Please enter the company code.");
+                filled &= IsFilled(cbReportPeriod, "Please choose the report period.");
+                filled &= IsFilled(txtYear, "Please enter the year.");
+            }
+            if (!filled)
+                return;
+
+            fileName = txtFilePath.Text;
+            companyCode = txtComCode.Text;
+            periodData = txtYear.Text + cbReportPeriod.SelectedValue;
+            btnOK.Enabled = false;
+            backgroundWorker1.RunWorkerAsync();
+        }
+
+        private bool IsFilled(Control control, string message)
+        {
+            bool filled = !string.IsNullOrEmpty(control.Text);
+            errorProvider1.SetError(control, filled ? string.Empty : message);
+            return filled;
+        }
+
+        private void btnCancel_Click(object sender, EventArgs e)
+        {
+            cancel = true;
+            this.Close();
+        }
+
+        /// <summary>
+        /// A window closed before generation starts is cancelled, so no result is reported.
+        /// </summary>
+        private void frmProgress_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            if (btnOK.Enabled)
+                cancel = true;
+        }
+
+        /// <summary>
         /// Runs on the worker thread, so the form's controls must not be touched here. Progress
         /// goes out through the worker's progress reports instead.
         /// </summary>
@@ -154,6 +225,65 @@ namespace ExcelAddInDRAVERA
             // e.Error and is not rethrown here, so callers must rely on IsSuccess and
             // MessageError.
             this.Close(); 
+        }
+        #endregion
+
+        #region "Generate"
+        private void GenXml()
+        {
+            GenSheets("xml");
+        }
+
+        private void GenXsd()
+        {
+            GenSheets("xsd");
+        }
+
+        /// <summary>
+        /// Writes one file a sheet, ChangeLogs left out, into the chosen folder: for "xml" the sheet's
+        /// rows with CompanyCode and PeriodData, for "xsd" the schema of the same columns. The first
+        /// sheet that fails ends the walk with IsSuccess false and its message in MessageError.
+        /// </summary>
+        private void GenSheets(string extension)
+        {
+            try
+            {
+                int done = 0;
+                foreach (Excel.Worksheet workSheet in wb.Worksheets)
+                {
+                    if (workSheet.Name != "ChangeLogs")
+                    {
+                        sheetProgress = workSheet.Name;
+                        backgroundWorker1.ReportProgress(done * 100 / wb.Worksheets.Count);
+                        string path = fileName + "\\" + workSheet.Name + "." + extension;
+                        if (extension == "xsd")
+                        {
+                            ConvertToDataTable_Xsd(workSheet).WriteXmlSchema(path);
+                        }
+                        else
+                        {
+                            DataTable dt = ConvertToDataTable_OLD(workSheet);
+                            if (!success)
+                                return;
+                            dt.Columns.Add("CompanyCode");
+                            dt.Columns.Add("PeriodData");
+                            foreach (DataRow row in dt.Rows)
+                            {
+                                row["CompanyCode"] = companyCode;
+                                row["PeriodData"] = periodData;
+                            }
+                            dt.WriteXml(path, XmlWriteMode.IgnoreSchema);
+                        }
+                    }
+                    done++;
+                }
+                backgroundWorker1.ReportProgress(100);
+            }
+            catch (Exception ex)
+            {
+                success = false;
+                messageError = ex.Message;
+            }
         }
         #endregion
     }
