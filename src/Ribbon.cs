@@ -373,10 +373,10 @@ namespace ExcelAddInDRAVERA
                 dt = new DataTable();
 
                 var excelRange = workSheet.UsedRange;
-                // Row and column counts come from UsedRange, but the loops address cells from row
-                // 1 and column 1.
-                var rowCount = excelRange.Rows.Count;
-                var colCount = excelRange.Columns.Count;
+                // The loops address cells from row 1 and column 1, so they run to UsedRange's last
+                // row and column, which lie past its counts when it starts further in.
+                var rowCount = excelRange.Row + excelRange.Rows.Count - 1;
+                var colCount = excelRange.Column + excelRange.Columns.Count - 1;
 
                 if (workSheet != null)
                 {

@@ -19,7 +19,7 @@ namespace ExcelAddInDRAVERA
 
                 Excel.Range range = workSheet.UsedRange;
                 int chartRow = range.Rows.Count;
-                int chartCol = range.Columns.Count;
+                int chartCol = range.Column + range.Columns.Count - 1;
                 if (workSheet != null)
                 {
                     string columnName = "";

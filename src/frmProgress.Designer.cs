@@ -254,8 +254,8 @@ namespace ExcelAddInDRAVERA
 				int iValueRow = 1;
 				dt = new System.Data.DataTable();
 				Microsoft.Office.Interop.Excel.Range excelRange = workSheet.UsedRange;
-				int rowCount = excelRange.Rows.Count;
-				int colCount = excelRange.Columns.Count;
+				int rowCount = excelRange.Row + excelRange.Rows.Count - 1;
+				int colCount = excelRange.Column + excelRange.Columns.Count - 1;
 
 
 				if (workSheet != null)
