@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -43,7 +44,7 @@ public class RibbonTests
         var sheets = XElement.Load(file).Elements("Worksheet").ToList();
         Assert.Equal(new[] { "CoverSheet", "Data" }, sheets.Select(s => (string)s.Element("Name")));
         Assert.Contains("DRAVERA", sheets[0].Descendants("Column").Select(c => c.Value));
-        AssertRows(sheets[1].Element("Rows").Elements("Row").Select(r => r.Descendants("Column").ToDictionary(c => (string)c.Attribute("name"), c => c.Value)).ToList());
+        AssertRows(ColumnRows(sheets[1]));
     }
 
     [Fact]
@@ -57,7 +58,7 @@ public class RibbonTests
         Assert.Equal(new[] { "CoverSheet.xml", "Data.xml" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(f => f));
         XElement data = XElement.Load(Path.Combine(folder, "Data.xml"));
         Assert.Equal("Data", data.Element("Name").Value);
-        AssertRows(data.Element("Rows").Elements("Row").Select(r => r.Descendants("Column").ToDictionary(c => (string)c.Attribute("name"), c => c.Value)).ToList());
+        AssertRows(ColumnRows(data));
     }
 
     [Fact]
@@ -77,9 +78,17 @@ public class RibbonTests
     }
 
     /// <summary>
+    /// The rows of a Worksheet element that the export buttons write, each as its columns' names and text.
+    /// </summary>
+    private static List<Dictionary<string, string>> ColumnRows(XElement worksheet)
+    {
+        return worksheet.Element("Rows").Elements("Row").Select(r => r.Descendants("Column").ToDictionary(c => (string)c.Attribute("name"), c => c.Value)).ToList();
+    }
+
+    /// <summary>
     /// Every keyed row of Data, in order, with the blank header column left out.
     /// </summary>
-    private static void AssertRows(System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, string>> rows)
+    private static void AssertRows(List<Dictionary<string, string>> rows)
     {
         Assert.Equal(new[] { "1.1.1.1.1", "1.2", "1.1.1.1.2" }, rows.Select(r => r["A"]));
         Assert.Equal(new[] { "A", "Name", "Amount" }, rows[0].Keys);
