@@ -25,12 +25,15 @@ namespace ExcelAddInDRAVERA
         public string GetCustomUI(string ribbonID)
         {
             // The version is read through late-bound reflection on an application instance created
-            // from its class id, and that version decides which ribbon markup is loaded.
+            // from its class id, which is then quit and released, and that version decides which
+            // ribbon markup is loaded.
             Excel.Application excelApplication =
                 (Excel.Application)System.Activator.CreateInstance(System.Type.GetTypeFromCLSID(new System.Guid("00024500-0000-0000-C000-000000000046")));
             string excelVersion = excelApplication.GetType().InvokeMember(
                 "Version", System.Reflection.BindingFlags.GetProperty, System.Type.DefaultBinder,
                 excelApplication, new object[] { }) as string;
+            excelApplication.Quit();
+            System.Runtime.InteropServices.Marshal.ReleaseComObject(excelApplication);
             // Version "12.0" gets the Ribbon.xml markup; every other version gets Ribbon15.xml.
             if (excelVersion == "12.0")
             {

@@ -20,6 +20,13 @@ namespace Microsoft.Office.Interop.Excel
         public Workbooks Workbooks { get; private set; }
 
         public string Version { get { return "16.0"; } }
+
+        /// <summary>
+        /// Nothing runs behind the stand-in, so there is nothing to end.
+        /// </summary>
+        public void Quit()
+        {
+        }
     }
 
     public class Workbooks
