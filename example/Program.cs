@@ -52,7 +52,19 @@ namespace ExcelHost
                     TextImageRelation = TextImageRelation.ImageAboveText,
                     Size = new Size(110, 80)
                 };
-                button.Click += (sender, e) => Call(ribbon, onAction, control);
+                button.Click += (sender, e) =>
+                {
+                    try
+                    {
+                        Call(ribbon, onAction, control);
+                    }
+                    catch (System.Reflection.TargetInvocationException ex)
+                    {
+                        // Excel goes on when a callback throws, and shows its error when add-in
+                        // user interface errors are turned on.
+                        MessageBox.Show(ex.InnerException.Message, "Add-in error");
+                    }
+                };
                 panel.Controls.Add(button);
             }
 

@@ -471,9 +471,10 @@ namespace ExcelAddInDRAVERA
             }
             catch (Exception ex)
             {
-                // Any exception here is caught and the table is returned as far as it was built,
-                // so callers never see the failure and may export a partial or empty table.
+                // Any exception here is passed on, so callers never export a partial or empty
+                // table.
                 message = ex.Message;
+                throw;
             }
             return dt;
         }

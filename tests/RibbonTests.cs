@@ -77,6 +77,14 @@ public class RibbonTests
         Assert.Contains("DRAVERA", XElement.Load(Path.Combine(folder, "CoverSheet.xml")).Descendants("C").Select(c => c.Value));
     }
 
+    [Fact]
+    public void SheetThatFailsStopsTheExportWithItsError()
+    {
+        Ribbon ribbon = Dialogs.AddIn(Dialogs.Sheet("Twice", new object[,] { { "Key", "Name", "Name" }, { "1.1.1.1.1", "a", "b" } }));
+
+        Assert.Throws<System.Data.DuplicateNameException>(() => Dialogs.Answer(() => ribbon.OnTextButton_No_Split(null), Dialogs.ChooseFolder(Dialogs.NewFolder())));
+    }
+
     /// <summary>
     /// The rows of a Worksheet element that the export buttons write, each as its columns' names and text.
     /// </summary>
