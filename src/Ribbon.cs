@@ -86,44 +86,46 @@ namespace ExcelAddInDRAVERA
 
                     // One file is written per sheet, named after the sheet, and an existing file
                     // with that name is overwritten.
-                    XmlTextWriter w = new XmlTextWriter(selectedPath + "\\" + workSheet.Name + ".xml", System.Text.Encoding.UTF8);
-                    w.Formatting = Formatting.Indented;
-                    w.WriteStartDocument();
-
-                    var dt = ConvertToDataTable(workSheet);
-
-                    w.WriteStartElement(XmlConvert.EncodeName("Worksheet"));
-                    w.WriteStartElement("Name");
-                    w.WriteCData(workSheet.Name);
-                    w.WriteEndElement();
-
-                    w.WriteStartElement(XmlConvert.EncodeName("Rows"));
-
-                    foreach (DataRow row in dt.Rows)
+                    using (XmlTextWriter w = new XmlTextWriter(selectedPath + "\\" + workSheet.Name + ".xml", System.Text.Encoding.UTF8))
                     {
-                        w.WriteStartElement(XmlConvert.EncodeName("Row"));
-                        w.WriteStartElement(XmlConvert.EncodeName("Columns"));
+                        w.Formatting = Formatting.Indented;
+                        w.WriteStartDocument();
 
-                        foreach (DataColumn col in dt.Columns)
+                        var dt = ConvertToDataTable(workSheet);
+
+                        w.WriteStartElement(XmlConvert.EncodeName("Worksheet"));
+                        w.WriteStartElement("Name");
+                        w.WriteCData(workSheet.Name);
+                        w.WriteEndElement();
+
+                        w.WriteStartElement(XmlConvert.EncodeName("Rows"));
+
+                        foreach (DataRow row in dt.Rows)
                         {
-                            w.WriteStartElement(XmlConvert.EncodeName("Column"));
-                            w.WriteAttributeString("name", col.ColumnName);
-                            // Empty cells come through as DBNull, whose text is an empty string.
-                            // CDATA keeps the cell text unescaped.
-                            w.WriteCData(row[col].ToString());
+                            w.WriteStartElement(XmlConvert.EncodeName("Row"));
+                            w.WriteStartElement(XmlConvert.EncodeName("Columns"));
+
+                            foreach (DataColumn col in dt.Columns)
+                            {
+                                w.WriteStartElement(XmlConvert.EncodeName("Column"));
+                                w.WriteAttributeString("name", col.ColumnName);
+                                // Empty cells come through as DBNull, whose text is an empty string.
+                                // CDATA keeps the cell text unescaped.
+                                w.WriteCData(row[col].ToString());
+                                w.WriteEndElement();
+                            }
+
+                            w.WriteEndElement();
                             w.WriteEndElement();
                         }
 
                         w.WriteEndElement();
                         w.WriteEndElement();
+
+                        w.WriteEndDocument();
+                        w.Flush();
+                        w.Close();
                     }
-
-                    w.WriteEndElement();
-                    w.WriteEndElement();
-
-                    w.WriteEndDocument();
-                    w.Flush();
-                    w.Close();
                 }
             }
 
@@ -147,16 +149,18 @@ namespace ExcelAddInDRAVERA
                 {
                     if (workSheet.Name == "ChangeLogs") continue;
 
-                    XmlTextWriter w = new XmlTextWriter(selectedPath + "\\" + workSheet.Name + ".xml", System.Text.Encoding.UTF8);
-                    XmlTextWriter xmlXSD = new XmlTextWriter(selectedPath + "\\" + workSheet.Name + ".xsd", System.Text.Encoding.UTF8);
-                    w.Formatting = Formatting.Indented;
-                    var dt = ConvertToDataTable(workSheet);
-                    // The schema goes to its own .xsd file, and IgnoreSchema keeps the .xml file
-                    // to data only.
-                    dt.WriteXmlSchema(xmlXSD);
-                    dt.WriteXml(w, XmlWriteMode.IgnoreSchema);
-                    xmlXSD.Close();
-                    w.Close();
+                    using (XmlTextWriter w = new XmlTextWriter(selectedPath + "\\" + workSheet.Name + ".xml", System.Text.Encoding.UTF8))
+                    using (XmlTextWriter xmlXSD = new XmlTextWriter(selectedPath + "\\" + workSheet.Name + ".xsd", System.Text.Encoding.UTF8))
+                    {
+                        w.Formatting = Formatting.Indented;
+                        var dt = ConvertToDataTable(workSheet);
+                        // The schema goes to its own .xsd file, and IgnoreSchema keeps the .xml file
+                        // to data only.
+                        dt.WriteXmlSchema(xmlXSD);
+                        dt.WriteXml(w, XmlWriteMode.IgnoreSchema);
+                        xmlXSD.Close();
+                        w.Close();
+                    }
                 }
             }
 
@@ -174,39 +178,44 @@ namespace ExcelAddInDRAVERA
             if (openFileDialog1.ShowDialog() == DialogResult.OK)
             {
 
-                XmlTextWriter w = new XmlTextWriter(@openFileDialog1.FileName, System.Text.Encoding.UTF8);
-                w.Formatting = Formatting.Indented;
-                w.WriteStartDocument();
-
-                // A single Worksheets root wraps every exported sheet, so all sheets share one
-                // file. It has to be closed after the loop, before WriteEndDocument.
-                w.WriteStartElement(XmlConvert.EncodeName("Worksheets"));
-
-                Excel.Workbook workbook = Globals.ThisAddIn.Application.ActiveWorkbook;
-
-                foreach (Excel.Worksheet workSheet in workbook.Worksheets)
+                using (XmlTextWriter w = new XmlTextWriter(@openFileDialog1.FileName, System.Text.Encoding.UTF8))
                 {
-                    if (workSheet.Name == "ChangeLogs") continue;
+                    w.Formatting = Formatting.Indented;
+                    w.WriteStartDocument();
 
-                    var dt = ConvertToDataTable(workSheet);
+                    // A single Worksheets root wraps every exported sheet, so all sheets share one
+                    // file. It has to be closed after the loop, before WriteEndDocument.
+                    w.WriteStartElement(XmlConvert.EncodeName("Worksheets"));
 
-                    w.WriteStartElement(XmlConvert.EncodeName("Worksheet"));
-                    w.WriteStartElement(XmlConvert.EncodeName("Name"));
-                    w.WriteCData(workSheet.Name);
-                    w.WriteEndElement();
+                    Excel.Workbook workbook = Globals.ThisAddIn.Application.ActiveWorkbook;
 
-                    w.WriteStartElement(XmlConvert.EncodeName("Rows"));
-
-                    foreach (DataRow row in dt.Rows)
+                    foreach (Excel.Worksheet workSheet in workbook.Worksheets)
                     {
-                        w.WriteStartElement(XmlConvert.EncodeName("Row"));
-                        w.WriteStartElement(XmlConvert.EncodeName("Columns"));
+                        if (workSheet.Name == "ChangeLogs") continue;
 
-                        foreach (DataColumn col in dt.Columns)
+                        var dt = ConvertToDataTable(workSheet);
+
+                        w.WriteStartElement(XmlConvert.EncodeName("Worksheet"));
+                        w.WriteStartElement(XmlConvert.EncodeName("Name"));
+                        w.WriteCData(workSheet.Name);
+                        w.WriteEndElement();
+
+                        w.WriteStartElement(XmlConvert.EncodeName("Rows"));
+
+                        foreach (DataRow row in dt.Rows)
                         {
-                            w.WriteStartElement(XmlConvert.EncodeName("Column"));
-                            w.WriteAttributeString("name", col.ColumnName);
-                            w.WriteCData(row[col].ToString());
+                            w.WriteStartElement(XmlConvert.EncodeName("Row"));
+                            w.WriteStartElement(XmlConvert.EncodeName("Columns"));
+
+                            foreach (DataColumn col in dt.Columns)
+                            {
+                                w.WriteStartElement(XmlConvert.EncodeName("Column"));
+                                w.WriteAttributeString("name", col.ColumnName);
+                                w.WriteCData(row[col].ToString());
+                                w.WriteEndElement();
+                            }
+
+                            w.WriteEndElement();
                             w.WriteEndElement();
                         }
 
@@ -215,15 +224,11 @@ namespace ExcelAddInDRAVERA
                     }
 
                     w.WriteEndElement();
-                    w.WriteEndElement();
+
+                    w.WriteEndDocument();
+                    w.Flush();
+                    w.Close();
                 }
-
-                w.WriteEndElement();
-
-                w.WriteEndDocument();
-                w.Flush();
-                w.Close();
-
             }
             MessageBox.Show("เสร็จแล้วนะ");
         }
