@@ -127,9 +127,9 @@ namespace ExcelAddInDRAVERA
                         w.Close();
                     }
                 }
-            }
 
-            MessageBox.Show("เสร็จแล้วนะ");
+                MessageBox.Show("เสร็จแล้วนะ");
+            }
         }
 
         public void OnTextButton_No_Split2(IRibbonControl control)
@@ -162,9 +162,9 @@ namespace ExcelAddInDRAVERA
                         w.Close();
                     }
                 }
-            }
 
-            MessageBox.Show("เสร็จแล้วนะ");
+                MessageBox.Show("เสร็จแล้วนะ");
+            }
         }
 
         public void OnTextButton_No(IRibbonControl control)
@@ -229,8 +229,9 @@ namespace ExcelAddInDRAVERA
                     w.Flush();
                     w.Close();
                 }
+
+                MessageBox.Show("เสร็จแล้วนะ");
             }
-            MessageBox.Show("เสร็จแล้วนะ");
         }
 
         public void OnTextButton(IRibbonControl control)
