@@ -110,13 +110,13 @@ namespace ExcelAddInDRAVERA
 
         private void frmProgress_Load(object sender, EventArgs e)
         {
-            BindConTrol();
+            BindControl();
         }
 
         /// <summary>
         /// Shows the Thai period names, each standing for its code, with none chosen.
         /// </summary>
-        private void BindConTrol()
+        private void BindControl()
         {
             cbReportPeriod.DisplayMember = "Key";
             cbReportPeriod.ValueMember = "Value";
