@@ -244,7 +244,7 @@ namespace ExcelAddInDRAVERA
 			this.PerformLayout();
 		}
 
-		public System.Data.DataTable ConvertToDataTable_OLD(Microsoft.Office.Interop.Excel.Worksheet workSheet)
+		public System.Data.DataTable ConvertToDataTable_Xml(Microsoft.Office.Interop.Excel.Worksheet workSheet)
 
 		{
 			System.Data.DataTable dt = null;

@@ -262,7 +262,7 @@ namespace ExcelAddInDRAVERA
                         }
                         else
                         {
-                            DataTable dt = ConvertToDataTable_OLD(workSheet);
+                            DataTable dt = ConvertToDataTable_Xml(workSheet);
                             if (!success)
                                 return;
                             dt.Columns.Add("CompanyCode");
