@@ -2,7 +2,6 @@ using System;
 using Microsoft.Office.Core;
 using System.Windows.Forms;
 using System.Drawing;
-using System.Collections.Specialized;
 
 using Excel = Microsoft.Office.Interop.Excel;
 using System.Data;
@@ -67,10 +66,7 @@ namespace ExcelAddInDRAVERA
 
         public void OnTextButton_No_Split(IRibbonControl control)
         {
-            object obj = System.Type.Missing;
-            StringCollection stringCollection = new StringCollection();
             FolderBrowserDialog openFileDialog1 = new FolderBrowserDialog();
-            DataSet xmlDS = new DataSet();
 
             if (openFileDialog1.ShowDialog() == DialogResult.OK)
             {
@@ -134,10 +130,7 @@ namespace ExcelAddInDRAVERA
 
         public void OnTextButton_No_Split2(IRibbonControl control)
         {
-            object obj = System.Type.Missing;
-            StringCollection stringCollection = new StringCollection();
             FolderBrowserDialog openFileDialog1 = new FolderBrowserDialog();
-            DataSet xmlDS = new DataSet();
 
             if (openFileDialog1.ShowDialog() == DialogResult.OK)
             {
@@ -169,10 +162,7 @@ namespace ExcelAddInDRAVERA
 
         public void OnTextButton_No(IRibbonControl control)
         {
-            object ForReturn = System.Type.Missing;
-            StringCollection stringCollection = new StringCollection();
             SaveFileDialog openFileDialog1 = new SaveFileDialog();
-            DataSet xmlDS = new DataSet();
             openFileDialog1.Filter = "Xml files (*.xml)|*.xml|All files (*.*)|*.*";
 
             if (openFileDialog1.ShowDialog() == DialogResult.OK)
@@ -236,10 +226,6 @@ namespace ExcelAddInDRAVERA
 
         public void OnTextButton(IRibbonControl control)
         {
-            DataSet xmlDS = new DataSet();
-            object ForReturn = System.Type.Missing;
-            StringCollection stringCollection = new StringCollection();
-
             try
             {
                 var workbook = Globals.ThisAddIn.Application.ActiveWorkbook;
@@ -271,10 +257,6 @@ namespace ExcelAddInDRAVERA
 
         public void OnTextButtonXsd(IRibbonControl control)
         {
-            DataSet xmlDS = new DataSet();
-            object ForReturn = System.Type.Missing;
-            StringCollection stringCollection = new StringCollection();
-
             try
             {
                 var workbook = Globals.ThisAddIn.Application.ActiveWorkbook;
@@ -373,8 +355,6 @@ namespace ExcelAddInDRAVERA
         public System.Data.DataTable ConvertToDataTable(Excel.Worksheet workSheet)
         {
             DataTable dt = null;
-
-            string message;
 
             try
             {
@@ -475,11 +455,10 @@ namespace ExcelAddInDRAVERA
                     dt.TableName = workSheet.Name;
                 }
             }
-            catch (Exception ex)
+            catch
             {
                 // Any exception here is passed on, so callers never export a partial or empty
                 // table.
-                message = ex.Message;
                 throw;
             }
             return dt;
