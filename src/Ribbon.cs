@@ -66,11 +66,11 @@ namespace ExcelAddInDRAVERA
 
         public void OnTextButton_No_Split(IRibbonControl control)
         {
-            FolderBrowserDialog openFileDialog1 = new FolderBrowserDialog();
+            FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog();
 
-            if (openFileDialog1.ShowDialog() == DialogResult.OK)
+            if (folderBrowserDialog.ShowDialog() == DialogResult.OK)
             {
-                string selectedPath = openFileDialog1.SelectedPath;
+                string selectedPath = folderBrowserDialog.SelectedPath;
 
                 Excel.Workbook workbook = Globals.ThisAddIn.Application.ActiveWorkbook;
 
@@ -130,11 +130,11 @@ namespace ExcelAddInDRAVERA
 
         public void OnTextButton_No_Split2(IRibbonControl control)
         {
-            FolderBrowserDialog openFileDialog1 = new FolderBrowserDialog();
+            FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog();
 
-            if (openFileDialog1.ShowDialog() == DialogResult.OK)
+            if (folderBrowserDialog.ShowDialog() == DialogResult.OK)
             {
-                string selectedPath = openFileDialog1.SelectedPath;
+                string selectedPath = folderBrowserDialog.SelectedPath;
 
                 Excel.Workbook workbook = Globals.ThisAddIn.Application.ActiveWorkbook;
 
@@ -162,13 +162,13 @@ namespace ExcelAddInDRAVERA
 
         public void OnTextButton_No(IRibbonControl control)
         {
-            SaveFileDialog openFileDialog1 = new SaveFileDialog();
-            openFileDialog1.Filter = "Xml files (*.xml)|*.xml|All files (*.*)|*.*";
+            SaveFileDialog saveFileDialog = new SaveFileDialog();
+            saveFileDialog.Filter = "Xml files (*.xml)|*.xml|All files (*.*)|*.*";
 
-            if (openFileDialog1.ShowDialog() == DialogResult.OK)
+            if (saveFileDialog.ShowDialog() == DialogResult.OK)
             {
 
-                using (XmlTextWriter w = new XmlTextWriter(@openFileDialog1.FileName, System.Text.Encoding.UTF8))
+                using (XmlTextWriter w = new XmlTextWriter(saveFileDialog.FileName, System.Text.Encoding.UTF8))
                 {
                     w.Formatting = Formatting.Indented;
                     w.WriteStartDocument();
