@@ -13,35 +13,33 @@ namespace ExcelAddInDRAVERA
             DataTable table = null;
             try
             {
-                int i = 1;
+                int headerRow = 1;
 
                 table = new DataTable();
 
                 Excel.Range range = workSheet.UsedRange;
-                int chartRow = range.Rows.Count;
-                int chartCol = range.Column + range.Columns.Count - 1;
+                int colCount = range.Column + range.Columns.Count - 1;
                 if (workSheet != null)
                 {
                     string columnName = "";
-                    for (int col = 1; col <= chartCol; col++)
+                    for (int col = 1; col <= colCount; col++)
                     {
-                        // Row i is 1, so an address such as "$B$1" loses its last character and
-                        // its "$" signs and becomes "B". Every column of CoverSheet, and column A
-                        // of any sheet, is named by its letter.
-                        if (workSheet.Name == "CoverSheet" || (workSheet.Cells[i, col]).Address.Substring(0, ((workSheet.Cells[i, col])).Address.ToString().Length - 1).Replace("$", "") == "A")
+                        // The header row is 1, so an address such as "$B$1" loses its last
+                        // character and its "$" signs and becomes "B". Every column of CoverSheet,
+                        // and column A of any sheet, is named by its letter.
+                        if (workSheet.Name == "CoverSheet" || workSheet.Cells[headerRow, col].Address.Substring(0, workSheet.Cells[headerRow, col].Address.ToString().Length - 1).Replace("$", "") == "A")
                         {
-                            columnName = (workSheet.Cells[i, col]).Address.ToString();
-                            table.Columns.Add(columnName.Substring(0, columnName.ToString().Length - 1).Replace("$", ""));
+                            columnName = workSheet.Cells[headerRow, col].Address.ToString();
+                            table.Columns.Add(columnName.Substring(0, columnName.Length - 1).Replace("$", ""));
                         }
                         else
                         {
                             // Blank header cells are skipped, so the table can have fewer columns
                             // than the used range. A repeated header makes Columns.Add throw.
-                            if (!string.IsNullOrEmpty((workSheet.Cells[1, col].Value ?? string.Empty).ToString()))
+                            if (!string.IsNullOrEmpty((workSheet.Cells[headerRow, col].Value ?? string.Empty).ToString()))
                             {
 
-                                string str = workSheet.Cells[1, col].Value.ToString();
-                                columnName = str;
+                                columnName = workSheet.Cells[headerRow, col].Value.ToString();
                                 table.Columns.Add(columnName.Trim());
                             }
 
