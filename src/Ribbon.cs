@@ -334,7 +334,7 @@ namespace ExcelAddInDRAVERA
                 char lastChar = colNum[colNum.Length - 1];
                 string nextColNum = colNum.Substring(0, colNum.Length - 1);
 
-                int nAscii = (int)lastChar;
+                int nAscii = lastChar;
                 // 90 is the code of 'Z'. Any lower last letter is simply incremented, while 'Z'
                 // wraps to 'A' and carries into the prefix.
                 if (nAscii < 90)
@@ -381,7 +381,7 @@ namespace ExcelAddInDRAVERA
                         if (workSheet.Name == "CoverSheet" || workSheet.Cells[1, j].Address.Substring(0, workSheet.Cells[1, j].Address.ToString().Length - 1).Replace("$", "") == "A")
                         {
                             headerName = workSheet.Cells[1, j].Address.ToString();
-                            dt.Columns.Add(headerName.Substring(0, headerName.ToString().Length - 1).Replace("$", ""));
+                            dt.Columns.Add(headerName.Substring(0, headerName.Length - 1).Replace("$", ""));
                         }
                         else
                         {
@@ -436,7 +436,7 @@ namespace ExcelAddInDRAVERA
                                 // and other columns only when their header is non-empty. If these
                                 // two checks diverge, values shift into the wrong columns or
                                 // overrun the column count.
-                                if (headerName.Substring(0, headerName.ToString().Length - 1).Replace("$", "") == "A")
+                                if (headerName.Substring(0, headerName.Length - 1).Replace("$", "") == "A")
                                 {
                                     row[colIndex++] = workSheet.Cells[i, j].Value;
                                 }

@@ -273,7 +273,7 @@ namespace ExcelAddInDRAVERA
 							workSheet.Cells[iValueRow, i].Address.Substring(0, workSheet.Cells[iValueRow, i].Address.ToString().Length - 1).Replace("$", "") == "A")
 						{
 							currentColumn = workSheet.Cells[iValueRow, i].Address.ToString();
-							dt.Columns.Add(currentColumn.Substring(0, currentColumn.ToString().Length - 1).Replace("$", ""));
+							dt.Columns.Add(currentColumn.Substring(0, currentColumn.Length - 1).Replace("$", ""));
 						}
 						else
 						{
@@ -321,7 +321,7 @@ namespace ExcelAddInDRAVERA
 									currentColumn = workSheet.Cells[iValueRow, iColumn].Address.ToString();
 
 									//put the data of the worksheet in the dr[j]
-									if (currentColumn.Substring(0, currentColumn.ToString().Length - 1).Replace("$", "") == "A")
+									if (currentColumn.Substring(0, currentColumn.Length - 1).Replace("$", "") == "A")
 									{
 										dr[j] = workSheet.Cells[i, iColumn].Value;
 										j++;
