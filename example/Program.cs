@@ -25,6 +25,9 @@ namespace ExcelHost
             string markup;
             try
             {
+                // Mono's runtime aborts, instead of throwing, when it is asked to create a COM class.
+                if (Type.GetType("Mono.Runtime") != null)
+                    throw new PlatformNotSupportedException("Mono has no COM");
                 markup = ribbon.GetCustomUI("Microsoft.Excel.Workbook");
             }
             catch (Exception ex)
